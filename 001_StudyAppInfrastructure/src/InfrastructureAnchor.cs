@@ -1,0 +1,6 @@
+namespace StudyApp.Infrastructure
+{
+    public class InfrastructureAnchor
+    {
+    }
+}
