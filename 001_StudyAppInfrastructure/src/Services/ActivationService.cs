@@ -54,7 +54,7 @@ namespace StudyApp.Infrastructure.Services
                 return new ActivationResult(false, "Invalid activation key or email. Please check your credentials and try again.");
 
             // 3. Database Persistence
-            var existing = await _db.Activations.FirstOrDefaultAsync();
+            var existing = await _db.Activations.AsTracking().FirstOrDefaultAsync();
             if (existing == null)
             {
                 existing = new Activation
