@@ -117,6 +117,8 @@ namespace StudyApp.SharedUI.Layout
             builder.AddMarkupContent(45, "\r\n\r\n            ");
 
             builder.OpenElement(46, "main");
+            // Keyed by the student, so switching from the header starts the page anew for them.
+            builder.SetKey(CurrentUserService.CurrentUser.Id);
             builder.AddAttribute(47, "class", "content flex-grow-1 px-3 px-md-4 py-4");
             // Body is the routed page. It is only reached when a current user exists.
             builder.AddContent(48, Body);
