@@ -273,12 +273,12 @@ public class NoteService : INoteService
     }
 
     /// <summary>
-    /// FindAsync returns a tracked entity, so change tracking picks up the flipped flag without a
+    /// The note is read with tracking, so change tracking picks up the flipped flag without a
     /// call to Update. An unknown id does nothing.
     /// </summary>
     public async Task ToggleFavoriteAsync(int id)
     {
-        var note = await _db.Notes.FindAsync(id);
+        var note = await _db.Notes.AsTracking().FirstOrDefaultAsync(n => n.Id == id);
         if (note != null)
         {
             note.IsFavorite = !note.IsFavorite;
