@@ -33,7 +33,7 @@ public class ActivationTests : AppTestContext
     }
 
     [Fact]
-    public void Try_demo_leaves_only_the_demo_student_and_shows_demo_mode()
+    public async Task Try_demo_leaves_only_the_demo_student_and_shows_demo_mode()
     {
         SignIn("Maya");
         Service<ICurrentUserService>().SetCurrentUser(null);
@@ -51,6 +51,10 @@ public class ActivationTests : AppTestContext
         Click(cut, "Start Studying");
         Assert.Contains(">DEMO</span>", cut.Markup);
         Assert.Contains("Demo Mode Active", cut.Find(".side-menu-container").TextContent);
+
+        // A second window starting demo mode raises the shared event on its own thread.
+        await Task.Run(Service<ActivationService>().StartDemoModeAsync);
+        cut.WaitForAssertion(() => Assert.Contains("Demo Mode Active", cut.Find(".side-menu-container").TextContent));
     }
 
     [Fact]

@@ -136,8 +136,14 @@ namespace StudyApp.SharedUI.Layout
         {
             CurrentUserService.OnUserChanged += StateHasChanged;
             NavigationManager.LocationChanged += OnLocationChanged;
-            ActivationService.OnActivationStatusChanged += StateHasChanged;
+            ActivationService.OnActivationStatusChanged += OnActivationStatusChanged;
         }
+
+        /// <summary>
+        /// The activation service is shared by every window, so its event can come from another
+        /// window's thread; the re-render goes through InvokeAsync.
+        /// </summary>
+        private void OnActivationStatusChanged() => InvokeAsync(StateHasChanged);
 
         private void OpenActivationModal()
         {
@@ -194,7 +200,7 @@ namespace StudyApp.SharedUI.Layout
         {
             CurrentUserService.OnUserChanged -= StateHasChanged;
             NavigationManager.LocationChanged -= OnLocationChanged;
-            ActivationService.OnActivationStatusChanged -= StateHasChanged;
+            ActivationService.OnActivationStatusChanged -= OnActivationStatusChanged;
         }
     }
 }

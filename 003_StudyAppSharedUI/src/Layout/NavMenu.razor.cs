@@ -167,8 +167,13 @@ namespace StudyApp.SharedUI.Layout
         protected override void OnInitialized()
         {
             CurrentUserService.OnUserChanged += StateHasChanged;
-            ActivationService.OnActivationStatusChanged += StateHasChanged;
+            ActivationService.OnActivationStatusChanged += OnActivationStatusChanged;
         }
+
+        /// <summary>
+        /// Raised from whichever window changed the status, so the re-render goes through InvokeAsync.
+        /// </summary>
+        private void OnActivationStatusChanged() => InvokeAsync(StateHasChanged);
 
         private async Task HandleItemClicked()
         {
@@ -193,7 +198,7 @@ namespace StudyApp.SharedUI.Layout
         public void Dispose()
         {
             CurrentUserService.OnUserChanged -= StateHasChanged;
-            ActivationService.OnActivationStatusChanged -= StateHasChanged;
+            ActivationService.OnActivationStatusChanged -= OnActivationStatusChanged;
         }
     }
 }
