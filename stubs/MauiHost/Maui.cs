@@ -20,14 +20,10 @@ namespace Microsoft.Maui.Hosting
         IFontCollection AddFont(string filename, string? alias = null);
     }
 
-    /// <summary>The browser shows the app in its own fonts, so font files are only noted.</summary>
-    internal sealed class FontCollection : List<(string Filename, string? Alias)>, IFontCollection
+    /// <summary>The browser shows the app in its own fonts, so font files are ignored.</summary>
+    internal sealed class FontCollection : IFontCollection
     {
-        public IFontCollection AddFont(string filename, string? alias = null)
-        {
-            Add((filename, alias));
-            return this;
-        }
+        public IFontCollection AddFont(string filename, string? alias = null) => this;
     }
 
     public sealed class MauiAppBuilder
