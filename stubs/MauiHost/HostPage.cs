@@ -1,6 +1,6 @@
 /*
- * Stand-in for the BlazorWebView's page: 002's HostPage with each RootComponent rendered at its
- * selector as an interactive Blazor Server component, and blazor.web.js in place of
+ * Stand-in for the BlazorWebView's page: StudyApp.Maui's HostPage with each RootComponent rendered
+ * at its selector as an interactive Blazor Server component, and blazor.web.js in place of
  * blazor.webview.js.
  */
 using Microsoft.AspNetCore.Components;

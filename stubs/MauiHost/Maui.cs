@@ -1,6 +1,6 @@
 /*
- * Stand-in for the parts of .NET MAUI that 002's MauiProgram, App, MainPage and Services call.
- * MAUI and its BlazorWebView need the MAUI workload and a device; here the app builder is an
+ * Stand-in for the parts of .NET MAUI that StudyApp.Maui's MauiProgram, App, MainPage and Services
+ * call. MAUI and its BlazorWebView need the MAUI workload and a device; here the app builder is an
  * ASP.NET Core builder, so the app's services and the served window share one container.
  */
 using System.Collections.Concurrent;

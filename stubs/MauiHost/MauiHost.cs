@@ -1,6 +1,6 @@
 /*
- * Stand-in for the MAUI host program. It builds the app through 002's MauiProgram, opens the
- * window through App, serves that window's BlazorWebView on 127.0.0.1 and raises the window's
+ * Stand-in for the MAUI host program. It builds the app through StudyApp.Maui's MauiProgram, opens
+ * the window through App, serves that window's BlazorWebView on 127.0.0.1 and raises the window's
  * Destroying when it stops. The same process stands in for the licence server, which refuses
  * every activation.
  */
