@@ -172,8 +172,8 @@ public class ProjectsPage : ComponentBase
             builder.AddAttribute(77, "type", "text");
             builder.AddAttribute(78, "class", "form-control");
             builder.AddAttribute(79, "placeholder", "Project Name (e.g. Solar System Model)");
-            builder.AddAttribute(80, "value", BindConverter.FormatValue(_editProject.Title, (CultureInfo?)null));
-            builder.AddAttribute(81, "onchange", EventCallback.Factory.CreateBinder(this, (string value) => _editProject.Title = value, _editProject.Title, (CultureInfo?)null));
+            builder.AddAttribute(80, "value", BindConverter.FormatValue(_editProject.Title));
+            builder.AddAttribute(81, "onchange", EventCallback.Factory.CreateBinder(this, (string value) => _editProject.Title = value, _editProject.Title));
             // Tells the renderer that this element's value attribute is updated by the onchange
             // binder, so the DOM value and the field stay in step across renders.
             builder.SetUpdatesAttributeName("value");
@@ -220,8 +220,8 @@ public class ProjectsPage : ComponentBase
             builder.AddMarkupContent(107, "<label class=\"form-label font-bold text-sm\">Status</label>\r\n                    ");
             builder.OpenElement(108, "select");
             builder.AddAttribute(109, "class", "form-select");
-            builder.AddAttribute(110, "value", BindConverter.FormatValue(_editProject.Status, (CultureInfo?)null));
-            builder.AddAttribute(111, "onchange", EventCallback.Factory.CreateBinder(this, (string value) => _editProject.Status = value, _editProject.Status, (CultureInfo?)null));
+            builder.AddAttribute(110, "value", BindConverter.FormatValue(_editProject.Status));
+            builder.AddAttribute(111, "onchange", EventCallback.Factory.CreateBinder(this, (string value) => _editProject.Status = value, _editProject.Status));
             builder.SetUpdatesAttributeName("value");
             builder.OpenElement(112, "option");
             // These option values are the exact strings stored in Status. They also form the badge
@@ -273,8 +273,8 @@ public class ProjectsPage : ComponentBase
             builder.AddAttribute(143, "class", "form-control");
             builder.AddAttribute(144, "rows", "4");
             builder.AddAttribute(145, "placeholder", "Milestones, materials list, notes...");
-            builder.AddAttribute(146, "value", BindConverter.FormatValue(_editProject.Notes, (CultureInfo?)null));
-            builder.AddAttribute(147, "onchange", EventCallback.Factory.CreateBinder(this, (string value) => _editProject.Notes = value, _editProject.Notes, (CultureInfo?)null));
+            builder.AddAttribute(146, "value", BindConverter.FormatValue(_editProject.Notes));
+            builder.AddAttribute(147, "onchange", EventCallback.Factory.CreateBinder(this, (string value) => _editProject.Notes = value, _editProject.Notes));
             builder.SetUpdatesAttributeName("value");
             builder.CloseElement();
             builder.CloseElement();

@@ -289,9 +289,9 @@ namespace StudyApp.SharedUI.Pages
                 builder.AddMarkupContent(76, "\r\n                            ");
                 builder.OpenElement(77, "button");
                 builder.AddAttribute(78, "class", "btn btn-sm btn-outline-danger border-0");
-                // Wrapped as Func<Task> so the factory picks the async overload and the component
-                // re-renders after the delete and reload finish, not before.
-                builder.AddAttribute(79, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(() => DeleteVideo(video.Id))));
+                // The lambda returns the delete's Task, so the factory picks the async overload and
+                // the component re-renders after the delete and reload finish, not before.
+                builder.AddAttribute(79, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => DeleteVideo(video.Id)));
                 builder.AddMarkupContent(80, "🗑\uFE0F");
                 builder.CloseElement();
                 builder.CloseElement();
